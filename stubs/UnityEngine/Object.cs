@@ -181,7 +181,7 @@ namespace UnityEngine
 	public sealed class Transform : Component
 	{
 		private Transform parentTransform;
-		internal List<Transform> children = new List<Transform>();
+		internal readonly List<Transform> children = new List<Transform>();
 
 		public Vector3 localPosition { get; set; }
 		public Vector3 localScale { get; set; } = Vector3.one;
