@@ -63,8 +63,7 @@ namespace UnityEngine
 			}
 			foreach (GameObject obj in destroys)
 			{
-				if (obj.transform.parent != null)
-					obj.transform.parent.children.Remove(obj.transform);
+				obj.transform.parent = null;
 				Kill(obj.transform);
 			}
 			destroys.Clear();
