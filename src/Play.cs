@@ -206,12 +206,14 @@ public class Play : MonoBehaviour
             int r = UnityEngine.Random.Range(0, 4);
             if (r == 1)
             {
-                  // This waits every frame with no timeout until the ad is ready.
-                  while (!Advertisement.IsReady("video"))
+                  // This waits every frame until the ad is ready, for at most 3 s, and shows it only if it is.
+                  float giveUp = Time.time + 3f;
+                  while (!Advertisement.IsReady("video") && Time.time < giveUp)
                   {
                         yield return null;
                   }
-                  Advertisement.Show("video");       
+                  if (Advertisement.IsReady("video"))
+                        Advertisement.Show("video");       
             }
             Soundmanager.PlayVoice(opendoor, effect_volume);
             result.SetActive(false);
@@ -247,12 +249,13 @@ public class Play : MonoBehaviour
 			//게임 타이머
 			if (timer.localPosition.x > -555)
 			{
-				timer.localPosition -= new Vector3(0.4f, 0, 0);
+				timer.localPosition -= new Vector3(0.4f * 60 * Time.deltaTime, 0, 0);
 			}
 			else
 			{
 				timer.localPosition = new Vector3(-600, 0, 0);
 				isPlaying = false;
+				ispress = false;
 				OpenResult();
 			}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads (not the ad service): an ad is ready once initialised, and showing one prints it.
+// Stand-in for Unity Ads (not the ad service): an ad is ready once initialised while online, and showing one prints it.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -6,6 +6,7 @@ namespace UnityEngine.Advertisements
 	public static class Advertisement
 	{
 		private static bool initialized;
+		public static bool isOnline = true;
 
 		public static void Initialize(string gameId)
 		{
@@ -14,7 +15,7 @@ namespace UnityEngine.Advertisements
 
 		public static bool IsReady(string placementId)
 		{
-			return initialized;
+			return initialized && isOnline;
 		}
 
 		public static void Show(string placementId)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using GooglePlayGames;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 
 // Each test builds the start's scene on a fresh engine and fresh PlayerPrefs, and plays through
@@ -21,6 +22,7 @@ public class PlayTests : IDisposable
 	public void Dispose()
 	{
 		Console.SetOut(console);
+		Advertisement.isOnline = true;
 	}
 
 	private static Play Start(string prefs = null)
@@ -196,14 +198,20 @@ public class PlayTests : IDisposable
 		Assert.Contains(newBest ? "[YOUR_LEADERBOARD_ID, " + score + "]" : "leaderboard: no scores", output.ToString());
 	}
 
-	[Fact]
-	public void ClosingTheResultShowsTheBestAndANewGameCanStart()
+	// Seed 3 rolls the one in four that waits for a video ad; offline, none gets ready.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void ClosingTheResultShowsTheBestAndANewGameCanStart(bool online)
 	{
 		Play play = NewGame("BestScore=42");
 		Host.Run(25);
+		Advertisement.isOnline = online;
+		UnityEngine.Random.InitState(3);
 		Host.Click(play, "CloseResult");
 		Host.Settle();
 		Host.Run(1);
+		Assert.Equal(online, output.ToString().Contains("ad: video"));
 		Assert.False(play.result.activeSelf);
 		Assert.Equal("Best: 42", play.label_score.text);
 		Assert.Equal(play.title_left.from, play.title_left.transform.localPosition);
