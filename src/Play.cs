@@ -956,18 +956,18 @@ public class Play : MonoBehaviour
 					run_object.transform.localScale = Vector3.one;
 					run_sprite.depth = 4;
 					tp.from = run_object.transform.localPosition;
-					int tdate = UnityEngine.Random.Range(0, 10);
-					tp.to = random_runPosition[tdate].localPosition;
+					int runPositionIndex = UnityEngine.Random.Range(0, 10);
+					tp.to = random_runPosition[runPositionIndex].localPosition;
 					tp.duration = 2;
 					tp.ResetToBeginning();
 					tp.PlayForward();
 					string runType;
-					if(tdate < 4)
+					if(runPositionIndex < 4)
 					{
 						runType = "_runf";
 						run_sprite.flip = UIBasicSprite.Flip.Nothing;
 					}
-					else if(tdate < 7)
+					else if(runPositionIndex < 7)
 					{
 						runType = "_runs";
 						run_sprite.flip = UIBasicSprite.Flip.Horizontally;
