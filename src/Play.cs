@@ -767,12 +767,11 @@ public class Play : MonoBehaviour
 							Destroyed_position.Add(Delete_list[k].parent.localPosition);//삭제한 부분들 위치 저장->이후에 새로 값 만들어서 저장
 							Delete_list[k].parent.tag = "Finish";
 							int blocknum = int.Parse(Delete_list[k].name);//특수블록을 눌릴 때 실행
-							Transform parent = Delete_list[k];//특수블록의 경우 변경되므로 해당 변수로 계산
 							// Specials are started only in coroutine mode. During Init_set
 							// (coroutine false) matched specials are destroyed like plain blocks.
 							if (blocknum > 99 && coroutine)
 							{
-								StartCoroutine(Delete_Special(blocknum, parent.parent));
+								StartCoroutine(Delete_Special(blocknum, Delete_list[k].parent));
 							}
 							if (coroutine)
 							{
