@@ -153,10 +153,10 @@ public class Play : MonoBehaviour
 	public void ShowLeaderboard()
 	{
 		string leaderBoardID = "YOUR_LEADERBOARD_ID";
-		int experience = PlayerPrefs.GetInt("BestScore", 0);
-		if (experience > 0)
+		int savedBestScore = PlayerPrefs.GetInt("BestScore", 0);
+		if (savedBestScore > 0)
 		{
-			Social.ReportScore(experience, leaderBoardID, (bool success) => { });
+			Social.ReportScore(savedBestScore, leaderBoardID, (bool success) => { });
 		}
 		Social.ShowLeaderboardUI();
 	}
